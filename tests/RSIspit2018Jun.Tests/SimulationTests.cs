@@ -78,5 +78,42 @@ namespace RSIspit2018Jun.Tests
 
             Assert.Equal(without, with);
         }
+        [Fact]
+        public void InjectedBallFallsFromRestToTheFloor()
+        {
+            double[][] rows = Run(Steps(3) + "inject\ns\n5 0 10\n" + Steps(60) + "exit\n");
+
+            int first = Array.FindIndex(rows, r => r[1] == 5);
+            Assert.Equal(rows[first - 1][0] + Math.Sqrt(1 / 9.81), rows[first][0], 3);
+            double[][] fall = rows.Skip(first).TakeWhile(r => r[4] == 0).ToArray();
+            for (int i = 0; i < fall.Length; i++)
+            {
+                Assert.Equal(new double[] { 5, 0 }, fall[i].Skip(1).Take(2));
+                Assert.Equal(9.5 - 0.5 * i, fall[i][3], 1e-5);
+                Assert.True(i == 0 || fall[i][0] > fall[i - 1][0]);
+            }
+            double[] hit = rows[first + fall.Length];
+            Assert.True(hit[3] <= 1 && hit[4] > 0);
+        }
+
+        [Fact]
+        public void BallDroppedAlongTheBoardHitsIt()
+        {
+            double[][] rows = Run("inject\ns\n0 0 10\n" + Steps(10) + "print\nexit\n");
+
+            Assert.Contains(rows, r => r[1] == 0 && Math.Abs(r[3] - 9) < 1e-6);
+            Assert.Contains("Tabla: { imaZvuk: True", output);
+        }
+
+        [Fact]
+        public void LongRunOfTheThrownBallKeepsTimeGoingForward()
+        {
+            double[][] rows = Run(Steps(3000) + "print\nexit\n");
+
+            for (int i = 1; i < rows.Length; i++)
+                Assert.True(rows[i][0] >= rows[i - 1][0], "time goes back at row " + i);
+            Assert.True(rows.Last()[0] > 60);
+            Assert.Contains("TimeCurrent: ", output);
+        }
     }
 }

@@ -100,7 +100,9 @@ namespace RSIspit2018Jun.models
 
         private double GetTime()
         {
-            double xn = eL / v.Intensity();
+            double xn = 0;
+            while (GetFunction(xn) < 0)
+                xn += 0.001;
             double xn1;
 
             while (Math.Abs(GetFunction(xn)) > 1e-6)
