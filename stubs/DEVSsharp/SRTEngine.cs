@@ -166,7 +166,8 @@ namespace DEVSsharp
                 if (running && scale > 0)
                 {
                     double now = Math.Min(ClockTime(), endTime);
-                    while (Imminent() != null && Imminent().TimeNext <= now)
+                    Atomic imminent;
+                    while ((imminent = Imminent()) != null && imminent.TimeNext <= now)
                         Step();
                     Devs.TimeCurrent = Math.Max(Devs.TimeCurrent, now);
                 }
