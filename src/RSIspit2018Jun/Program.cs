@@ -19,12 +19,14 @@ namespace RSIspit2018Jun
         {
             Igra igra = (Igra)model;
 
-            Char c = Console.ReadLine().ElementAt(0);
+            Char c = (Console.ReadLine() ?? "").FirstOrDefault();
 
 
             if (c == 's')
             {
-                String[] components = Console.ReadLine().Split(' ');
+                String[] components = (Console.ReadLine() ?? "").Split(' ');
+                if (components[0] == "")
+                    return new PortValue(null, null);
 
                 Vector3D v = new Vector3D(int.Parse(components[0]), int.Parse(components[1]), int.Parse(components[2]));
 

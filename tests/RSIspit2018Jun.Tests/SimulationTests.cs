@@ -71,12 +71,15 @@ namespace RSIspit2018Jun.Tests
         }
 
         [Fact]
-        public void InjectWithoutSInjectsNothing()
+        public void InjectWithoutSOrAPositionInjectsNothing()
         {
             double[][] without = Run(Steps(30) + "exit\n");
-            double[][] with = Run(Steps(10) + "inject\nx\n" + Steps(20) + "exit\n");
 
-            Assert.Equal(without, with);
+            Assert.Equal(without, Run(Steps(10) + "inject\nx\n" + Steps(20) + "exit\n"));
+            Assert.Equal(without, Run(Steps(10) + "inject\n\n" + Steps(20) + "exit\n"));
+            Assert.Equal(without, Run(Steps(10) + "inject\ns\n\n" + Steps(20) + "exit\n"));
+            Assert.Equal(without, Run(Steps(30) + "inject\n"));
+            Assert.Equal(without, Run(Steps(30) + "inject\ns\n"));
         }
         [Fact]
         public void InjectedBallFallsFromRestToTheFloor()
