@@ -105,7 +105,7 @@ namespace RSIspit2018Jun.Tests
             double[][] rows = Run("inject\ns\n0 0 10\n" + Steps(10) + "print\nexit\n");
 
             Assert.Contains(rows, r => r[1] == 0 && Math.Abs(r[3] - 9) < 1e-6);
-            Assert.Contains("Tabla: { imaZvuk: True", output);
+            Assert.Contains("Tabla: { imaZvuk: False zvuk: 0}", output);
         }
 
         [Fact]

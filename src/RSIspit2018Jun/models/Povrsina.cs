@@ -52,7 +52,7 @@ namespace RSIspit2018Jun.models
                 }
 
                 zvuk = Math.Abs(velocity.DotProduct(n)) * kZ;
-                imaZvuk = true;
+                imaZvuk = zvuk > eZ;
                 buffer.Add(new PortValue(outZvukPovrsina, zvuk));
 
                 return true;
