@@ -103,15 +103,13 @@ namespace RSIspit2018Jun.models
             double xn = 0;
             while (GetFunction(xn) < 0)
                 xn += 0.001;
-            double xn1;
 
             while (Math.Abs(GetFunction(xn)) > 1e-6)
             {
                 double fn = GetFunction(xn);
                 double fnprim = GetFunctionPrim(xn);
 
-                xn1 = xn - fn / fnprim;
-                xn = xn1;
+                xn = xn - fn / fnprim;
             }
 
             return xn;
