@@ -81,6 +81,7 @@ namespace RSIspit2018Jun.Tests
             Assert.Equal(without, Run(Steps(30) + "inject\n"));
             Assert.Equal(without, Run(Steps(30) + "inject\ns\n"));
         }
+
         [Fact]
         public void InjectedBallFallsFromRestToTheFloor()
         {
